@@ -598,7 +598,7 @@ namespace Egypt.Reels
 							coins.Start();
 							glows.Start();
 							fireworks.StartWin();
-							winfieldAnimation.Start( Player.Logic.PunkteGewinn, payLines.CalcTotalWin(), TimeSpan.FromMilliseconds( WinLineHelper.WinAnimationDuration( PayLines ) ) );
+							winfieldAnimation.Start( Player.Logic.PunkteGewinn, payLines.CalcTotalWin(), TimeSpan.FromMilliseconds( WinLinesHelper.WinAnimationDuration( PayLines ) ) );
 						}
 
 						if ( payLines.WinAlert && payLines.WinCount > 1 )

@@ -20,6 +20,19 @@ namespace Egypt.Reels
 
 	class WinLinesHelper
 	{
+		/// <summary>
+		/// Milliseconds each win is shown
+		/// </summary>
+		public const int LineDuration = 1000;
+
+		/// <summary>
+		/// Milliseconds of one round of win lines
+		/// </summary>
+		public static double WinAnimationDuration( PayLines payLines )
+		{
+			return payLines.WinCount * LineDuration;
+		}
+
 		public static Rectangle WinLineElementRect( SpriteSheet sheet, WinLineElement element )
 		{
 			return sheet.SourceRectangle( (int)element );

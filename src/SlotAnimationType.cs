@@ -1,0 +1,10 @@
+namespace Egypt.Reels
+{
+	public enum SlotAnimationType
+	{
+		None,
+		Symbol,
+		Wild,
+		Scatter
+	}
+}

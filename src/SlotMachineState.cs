@@ -1,0 +1,11 @@
+namespace Egypt.Reels
+{
+	public enum SlotMachineState
+	{
+		Ready,
+		Starting,
+		Spinning,
+		Finished,
+		Animation
+	}
+}
