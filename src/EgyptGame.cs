@@ -74,7 +74,8 @@ namespace Egypt
 			KeyboardState keyboard = Keyboard.GetState();
 			MouseState mouse = Mouse.GetState();
 
-			if ( keyboard.IsKeyDown( Keys.Escape ) )
+			// A win animation loading on the worker thread needs the graphics device until it is done.
+			if ( keyboard.IsKeyDown( Keys.Escape ) && !widgetManager.InGameLoading )
 				Exit();
 			if ( Pressed( keyboard, Keys.Space ) || Pressed( keyboard, Keys.Enter ) || ( mouse.LeftButton == ButtonState.Pressed && oldMouse.LeftButton == ButtonState.Released ) )
 				Press();
