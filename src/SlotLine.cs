@@ -18,7 +18,7 @@ namespace Egypt.Reels
 		private const float SpinSpeed = 3f;			// pixels per millisecond
 		private const int StopDelay = 300;			// milliseconds before the first step
 		private const int StepTime = 80;			// milliseconds of one step of m
-		private const int TransformTime = 600;
+		private const int TransformTime = 600;		// milliseconds the changed symbols flash
 
 		private Slotmachine slotmachine;
 		private int line;
@@ -26,7 +26,7 @@ namespace Egypt.Reels
 		private TimeSpan stopIn;
 		private TimeSpan transformIn;
 		private float scroll;
-		private int[] running = new int[4];
+		private int[] running = new int[4];			// the symbols running past while spinning, one above the window
 		private bool[] animated = new bool[3];
 		private bool[] light = { true, true, true };
 		private Texture2D transformTexture;
