@@ -205,9 +205,13 @@ namespace Egypt.Reels
 				if (!value)
 					scatterCount = 0;
 				// Entering the feature resets the forced-trigger countdown, so it starts fresh
-				// when the next base game reads FeatureNeeded.
+				// when the next base game reads FeatureNeeded, and the total, so it holds only
+				// free-game wins.
 				if (value)
+				{
 					spins = 0;
+					totalWin = 0;
+				}
 			}
 		}
 
@@ -842,7 +846,7 @@ namespace Egypt.Reels
 					payLines.CalculateWinning( stopValues );
 
 				// Free-game wins add up across the whole feature. Base play replaces the total
-				// each spin, so totalWin must be reset by the caller when a feature begins.
+				// each spin; entering the feature resets it.
 				if ( feature )
 					totalWin += payLines.CalcTotalWin();
 				else

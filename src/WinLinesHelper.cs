@@ -78,7 +78,7 @@ namespace Egypt.Reels
 						}
 						else
 						{
-							Vector2 p1 = new Vector2( position.X, position.Y + ReelInfo.Height );
+							Vector2 p1 = new Vector2( position.X, position.Y + ReelInfo.ScaledHeight );
 							WinLineElement e1 = WinLineElement.wleLeftShort;
 
 							infos[i] = new WinLineElementInfo( e1, p1, payline.Line );

@@ -200,7 +200,8 @@ namespace Egypt.Tests
 				Assert.Equal( freeGames, games[i].FreeGames );
 			}
 			Assert.Equal( 0, freeGames );
-			Assert.Equal( games.Sum( g => g.Win ), games.Last().TotalWin );
+			Assert.True( games[0].Win > 0 );
+			Assert.Equal( games.Skip( 1 ).Sum( g => g.Win ), games.Last().TotalWin );
 		}
 	}
 }
