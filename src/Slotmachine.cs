@@ -445,22 +445,22 @@ namespace Egypt.Reels
 				StartSlotsSpinning();
 			}
 
-			// This waits until every reel reports Stopped. Despite its name, realstopped is true
-			// while any reel is still moving.
+			// This waits until every reel reports Stopped. reelMoving is true while any reel is
+			// still moving.
 			if ( slotState == SlotMachineState.Spinning )
 			{
-				bool realstopped = false;
+				bool reelMoving = false;
 
 				foreach ( SlotLine slotLine in slotLines )
 				{
 					if ( !slotLine.Stopped )
 					{
-						realstopped = true;
+						reelMoving = true;
 						break;
 					}
 				}
 
-				if ( !realstopped )
+				if ( !reelMoving )
 				{
 					if ( !reelrunstopped )
 					{
