@@ -17,7 +17,7 @@ namespace Egypt.Reels
 	{
 		private const float SpinSpeed = 3f;			// pixels per millisecond
 		private const int StopDelay = 300;			// milliseconds before the first step
-		private const int StepTime = 80;			// milliseconds of one step of m
+		private const int StepTime = 80;			// milliseconds of one stop step
 		private const int TransformTime = 600;		// milliseconds the changed symbols flash
 
 		private Slotmachine slotmachine;
@@ -58,15 +58,15 @@ namespace Egypt.Reels
 		}
 
 		/// <summary>
-		/// Spins and stops by itself on its column of matrix, m steps later
+		/// Spins and stops by itself on its column of matrix, stopSteps steps later
 		/// </summary>
-		public void Spin( SlotMatrix matrix, int m )
+		public void Spin( SlotMatrix matrix, int stopSteps )
 		{
 			Array.Copy( Symbols, 0, running, 1, Symbols.Length );
 			for ( int row = 0; row < 3; row++ )
 				Symbols[row] = matrix.GetValues( line, row );
 
-			stopIn = TimeSpan.FromMilliseconds( StopDelay + StepTime * m );
+			stopIn = TimeSpan.FromMilliseconds( StopDelay + StepTime * stopSteps );
 			stopped = false;
 		}
 

@@ -887,11 +887,11 @@ namespace Egypt.Reels
 		/// </summary>
 		protected void StartSlotsSpinning()
 		{
-			// m staggers the reels so they stop in sequence. Without a respin, the reels get 1, 3,
-			// 5, 7, 9. If the first four reels already show two or more scatters, 8 is added after
-			// reel index 3, so the last reel gets 17 to build suspense. On a respin, locked reels
-			// are skipped and each unlocked reel first adds 7.
-			int m = 1;
+			// stopSteps staggers the reels so they stop in sequence. Without a respin, the reels
+			// get 1, 3, 5, 7, 9. If the first four reels already show two or more scatters, 8 is
+			// added after reel index 3, so the last reel gets 17 to build suspense. On a respin,
+			// locked reels are skipped and each unlocked reel first adds 7.
+			int stopSteps = 1;
 
 			for ( int i = 0; i < SlotLines.Count; i++ )
 			{
@@ -900,16 +900,16 @@ namespace Egypt.Reels
 					if ( locked[i] > 0 )
 						continue;
 
-					m += 7;
+					stopSteps += 7;
 				}
 
-				slotLines[i].Spin( stopValues, m );
+				slotLines[i].Spin( stopValues, stopSteps );
 
 				if ( i < slotLines.Count - 1 )
-					m += 2;
+					stopSteps += 2;
 
 				if ( !feature && i == 3 && stopValues.ScatterCountToLine( i ) >= 2 )
-					m += 8;
+					stopSteps += 8;
 			}
 
 			slotState = SlotMachineState.Spinning;
