@@ -69,38 +69,26 @@ namespace Egypt.Reels
 					{
 						// A row difference of 2 (top to bottom) uses the long piece, centred 1.5
 						// symbol heights down. A difference of 1 uses the short piece.
-						if ( (int)( ( nextIndex.Y + 1 ) - ( index.Y + 1 ) ) > 1 )
+						if ( nextIndex.Y - index.Y > 1 )
 						{
-							Vector2 p1 = new Vector2( position.X, position.Y + ReelInfo.ScaledHeight + ( ReelInfo.ScaledHeight / 2 ) );
-							WinLineElement e1 = WinLineElement.wleLeftLong;
-
-							infos[i] = new WinLineElementInfo( e1, p1, payline.Line );
+							infos[i] = new WinLineElementInfo( WinLineElement.wleLeftLong, new Vector2( position.X, position.Y + ReelInfo.ScaledHeight + ( ReelInfo.ScaledHeight / 2 ) ), payline.Line );
 						}
 						else
 						{
-							Vector2 p1 = new Vector2( position.X, position.Y + ReelInfo.ScaledHeight );
-							WinLineElement e1 = WinLineElement.wleLeftShort;
-
-							infos[i] = new WinLineElementInfo( e1, p1, payline.Line );
+							infos[i] = new WinLineElementInfo( WinLineElement.wleLeftShort, new Vector2( position.X, position.Y + ReelInfo.ScaledHeight ), payline.Line );
 						}
 					}
 					else
 					{
 						// This mirrors the downward case for lines that rise: a two-row jump uses
 						// the long piece, offset half a symbol height up.
-						if ( (int)( ( index.Y + 1 ) - ( nextIndex.Y + 1 ) ) > 1 )
+						if ( index.Y - nextIndex.Y > 1 )
 						{
-							Vector2 p1 = new Vector2( position.X, position.Y - ( ReelInfo.ScaledHeight / 2 ) );
-							WinLineElement e1 = WinLineElement.wleRightLong;
-
-							infos[i] = new WinLineElementInfo( e1, p1, payline.Line );
+							infos[i] = new WinLineElementInfo( WinLineElement.wleRightLong, new Vector2( position.X, position.Y - ( ReelInfo.ScaledHeight / 2 ) ), payline.Line );
 						}
 						else
 						{
-							Vector2 p1 = new Vector2( position.X, position.Y );
-							WinLineElement e1 = WinLineElement.wleRightShort;
-
-							infos[i] = new WinLineElementInfo( e1, p1, payline.Line );
+							infos[i] = new WinLineElementInfo( WinLineElement.wleRightShort, position, payline.Line );
 						}
 					}
 				}
